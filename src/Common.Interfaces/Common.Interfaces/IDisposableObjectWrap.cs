@@ -1,0 +1,9 @@
+using System;
+
+namespace Common.Interfaces
+{
+    public interface IDisposableObjectWrap<T>: IDisposable where T:IDisposable
+    {
+        T WrappedObject { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Interfaces
+{
+    public interface IHttpWebRequest
+    {
+        string Method { get; set; }
+        IHttpWebResponse GetResponse();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Interfaces
+{
+    public interface IHttpWebRequestFactory
+    {
+        IHttpWebRequest WebRequestCreate(string requestUriString);
+    }
+}

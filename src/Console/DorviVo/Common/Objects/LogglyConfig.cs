@@ -1,0 +1,8 @@
+namespace Common.Objects
+{
+    public class LogglyConfig
+    {
+        public string LogglyUrl { get; set; }
+        public string Token { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using ServiceStack;
+
+namespace ServiceStatistics.ServiceModel
+{
+    [Api("Upload failed Msi install log")]
+    [Route("/upload/{hwid}", "POST")]
+    [Route("/msilog", "POST")]
+    public class MsiLogUploadRequest : LogRequest, IReturnVoid, ILogRequest
+    {
+    }
+}

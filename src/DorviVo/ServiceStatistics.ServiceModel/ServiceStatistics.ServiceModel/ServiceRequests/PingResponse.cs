@@ -1,0 +1,7 @@
+namespace ServiceStatistics.ServiceModel
+{
+    public class PingResponse
+    {
+        public virtual string Message { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using ServiceStack;
+using ServiceStatistics.ServiceModel.ReferenceBooks;
+
+namespace ServiceStatistics.ServiceModel.ReferenceBooks
+{
+    [Api("Get users countries list")]
+    [Route("/country", "GET")]
+
+    public class CountryRequest : FilteredRequest, IReturn<HashSet<string>>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using ServiceStack;
+using ServiceStatistics.ServiceModel.ReferenceBooks;
+
+namespace ServiceStatistics.ServiceModel.ReferenceBooks
+{
+    [Api("Get source URL list")]
+    [Route("/source", "GET")]
+    public class MarketingSourceRequest : FilteredRequest, IReturn<Dictionary<string, int>>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using ServiceStack;
+using ServiceStatistics.ServiceModel.ReferenceBooks;
+
+namespace ServiceStatistics.ServiceModel.ReferenceBooks
+{
+    [Api("Get hardware platform versions' list")]
+    [Route("/version", "GET")]
+    public class VersionRequest : FilteredRequest, IReturn<Dictionary<string, int>>
+    {
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace DorviVo
+{
+    public class UpdateConfig
+    {
+        public int Count { get; set; }
+        public double Minutes { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Playstore.ServiceModel.Types
+{
+    public interface ILimitedRequest
+    {
+        int Limit { get; set; }
+        int? Offset { get; set; }
+    }
+
+    public enum ImportStrategy
+    {
+        AddAndUpdate,
+        AddOnly,
+        UpdateOnly
+    }
+
+    public enum ResultStatus
+    {
+        Success
+    }
+}

@@ -1,0 +1,10 @@
+using ServiceStatistics.ServiceModel;
+
+namespace ServiceStatistics.ServiceModel.Interfaces
+{
+    public interface ILimitedRequest
+    {
+        int Limit { get; set; }
+        int? Offset { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ServiceStatistics.ServiceModel
+{
+    public interface ILogRequest
+    {
+        string Hwid { get; set; }
+        string InstallId { get; set; }
+    }
+}
