@@ -1,5 +1,3 @@
-using ServiceStack.Configuration;
-
 namespace Playstore.Interfaces
 {
     public interface IProductSettings

@@ -209,7 +209,7 @@ namespace Common.StatisticsMessaging
                         InstallId = message.InstallId
                     }, "upload");
                 }
-                else if (message.FileType == UploadFileType.NetLog)
+                else if (message.FileType == UploadFileType.DotNetLog)
                 {
                     client.PostFileWithRequest<NetLogUploadRequest>(new FileInfo(message.FilePath), new NetLogUploadRequest
                     {
@@ -219,7 +219,7 @@ namespace Common.StatisticsMessaging
                 }
                 else if (message.FileType == UploadFileType.ArtifactsLog)
                 {
-                    client.PostFileWithRequest<ArtifactsLogUploadRequest>(new FileInfo(message.FilePath), new NetLogUploadRequest
+                    client.PostFileWithRequest<ArtifactsLogUploadRequest>(new FileInfo(message.FilePath), new ArtifactsLogUploadRequest
                     {
                         Hwid = message.Hwid,
                         InstallId = message.InstallId

@@ -1,0 +1,6 @@
+namespace Playstore.ServiceModel.Types
+{
+    public class UploadedApp
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ServiceStatistics.ServiceModel
+{
+    public class FailedInstallInfo
+    {
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace Common.StatisticsMessaging
+{
+    public class ActionMessage : IStatisticsMessage
+    {
+        public string Hwid { get; set; }
+
+        public string InstallId { get; set; }
+
+        public string MacAddress { get; set; }
+
+        public string IpAddressLocal { get; set; }
+
+        public string SourceUrl { get; set; }
+
+        public string GoogleAnalyticsId { get; set; }
+
+        public bool? Virtualization { get; set; }
+
+        public string Platform { get; set; }
+
+        public string Version { get; set; }
+
+        public string EmulatorType { get; set; }
+
+        public Status Status { get; set; }
+
+        public string ApkPackageName { get; set; }
+
+        public DateTime Date { get; } = DateTime.UtcNow;
+    }
+}

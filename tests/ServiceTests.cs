@@ -1,0 +1,170 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    // Runs DorviVo.exe under mono-service as the README does, from a temporary BelvoTo folder and profile, against stubs/Server.
+    public class ServiceTests
+    {
+        private const string SourceUrl = "http://source.example/belvoto";
+
+        [Fact]
+        public void ServiceSendsHeartbeatDownloadsTheUpdateAndStartsMsiRunner()
+        {
+            using (var service = new RunningService(UpdateJson("1.1.0.0")))
+            {
+                var hwid = StubServer.WaitFor(() => File.Exists(service.HwidFile) ? File.ReadAllText(service.HwidFile) : null, "the hwid file");
+                var heartbeat = service.Server.WaitForRecord("/api/action", hwid);
+                Assert.Equal(60, (int)JObject.Parse((string)heartbeat["body"])["Status"]);
+
+                var installLog = StubServer.WaitFor(() => File.Exists(service.InstallLog) ? File.ReadAllText(service.InstallLog) : null, "MsiRunner's log");
+                var msi = Path.Combine(service.TempFolder, "BelvoTo", "BelvoTo.msi");
+                Assert.Equal(File.ReadAllBytes(Path.Combine(service.Server.Folder, "BelvoTo.msi")), File.ReadAllBytes(msi));
+                Assert.Contains("\"Version\":\"1.1.0.0\"", File.ReadAllText(Path.Combine(service.TempFolder, "BelvoTo", "version.json")));
+                Assert.Contains($"\"{msi}\"", installLog);
+                Assert.Contains($"\"{SourceUrl}\"", installLog);
+                Assert.Contains($"\"{hwid}\"", installLog);
+
+                service.Terminate();
+                Assert.Contains("Service stopping", service.Log());
+            }
+        }
+
+        [Fact]
+        public void VersionJsonWithoutX86UrlDownloadsNothing()
+        {
+            using (var service = new RunningService("{\"DownloadUrl\":\"http://127.0.0.1:1/BelvoTo.msi\",\"Version\":\"1.1.0.0\"}"))
+            {
+                service.WaitForLog("is not valid");
+                Assert.False(File.Exists(Path.Combine(service.TempFolder, "BelvoTo", "BelvoTo.msi")));
+            }
+        }
+
+        [Fact]
+        public void ServerVersionThatIsNotNewerDownloadsNothing()
+        {
+            using (var service = new RunningService(UpdateJson("1.0.0.0")))
+            {
+                service.WaitForLog("Need update = False");
+                Assert.False(File.Exists(Path.Combine(service.TempFolder, "BelvoTo", "BelvoTo.msi")));
+            }
+        }
+
+        [Fact]
+        public void MissingInstalledFileStartsNoMsiRunner()
+        {
+            using (var service = new RunningService(UpdateJson("1.1.0.0"), "log4net-loggly.dll"))
+            {
+                service.WaitForLog("MsiRunner won't be run.");
+                Assert.True(File.Exists(Path.Combine(service.TempFolder, "BelvoTo", "BelvoTo.msi")));
+                Assert.False(File.Exists(service.InstallLog));
+            }
+        }
+
+        private static string UpdateJson(string version)
+        {
+            return "{\"DownloadUrl\":\"{url}/BelvoTo.msi\",\"DownloadUrlx86\":\"{url}/BelvoTo.msi\",\"Version\":\"" + version + "\"}";
+        }
+
+        private sealed class RunningService : IDisposable
+        {
+            private readonly string belvoTo;
+            private readonly Process process;
+
+            public RunningService(string versionJson, string missingFile = null)
+            {
+                Server = new StubServer().Start();
+                File.WriteAllText(Path.Combine(Server.Folder, "version.json"), versionJson.Replace("{url}", Server.Url));
+                File.WriteAllBytes(Path.Combine(Server.Folder, "BelvoTo.msi"), Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray());
+
+                var programFiles = StubServer.NewTempFolder();
+                belvoTo = Directory.CreateDirectory(Path.Combine(programFiles, "BelvoTo")).FullName;
+                foreach (var file in Directory.GetFiles(Path.Combine(StubServer.RepoRoot, "build", "BelvoTo")).Where(f => Path.GetFileName(f) != missingFile))
+                {
+                    File.Copy(file, Path.Combine(belvoTo, Path.GetFileName(file)));
+                }
+
+                var profile = StubServer.NewTempFolder();
+                File.WriteAllText(Path.Combine(profile, @"AppData\Local\BelvoTo\playstore.json"), "{\"SourceUrl\":\"" + SourceUrl + "\"}");
+                HwidFile = Path.Combine(profile, @"AppData\Local\BelvoTo", "hwid.dat");
+                InstallLog = Path.Combine(profile, @"AppData\Local\BelvoTo\logs\UpdaterServiceInstall.log");
+                TempFolder = StubServer.NewTempFolder();
+
+                var configFile = Path.Combine(belvoTo, "DorviVo.exe.config");
+                var config = XDocument.Load(configFile);
+                foreach (var setting in new[]
+                         {
+                             ("ProfileUser", profile),
+                             ("StatisticsUrl", Server.Url + "/api"),
+                             ("DownloadJSONURL", Server.Url + "/version.json"),
+                             ("ScheduleTimeSec", "1"),
+                             ("SendUpdaterOnlineTimeMin", "0.02")
+                         })
+                {
+                    config.Descendants("add").Single(x => (string)x.Attribute("key") == setting.Item1).SetAttributeValue("value", setting.Item2);
+                }
+
+                config.Save(configFile);
+
+                var startInfo = new ProcessStartInfo("mono-service", $"--no-daemon -d:{belvoTo} -l:{TempFolder}/DorviVo.lock DorviVo.exe")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true
+                };
+                startInfo.EnvironmentVariables["TMPDIR"] = TempFolder;
+                startInfo.EnvironmentVariables["PROGRAMFILES"] = programFiles;
+                process = Process.Start(startInfo);
+                process.OutputDataReceived += (s, e) => { };
+                process.BeginOutputReadLine();
+            }
+
+            public StubServer Server { get; }
+
+            public string TempFolder { get; }
+
+            public string HwidFile { get; }
+
+            public string InstallLog { get; }
+
+            public string Log()
+            {
+                var file = Path.Combine(belvoTo, "logs", "DorviVo.log");
+                if (!File.Exists(file))
+                {
+                    return string.Empty;
+                }
+
+                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+
+            public void WaitForLog(string text)
+            {
+                StubServer.WaitFor(() => Log().Contains(text) ? text : null, $"'{text}' in the service's log");
+            }
+
+            // SIGTERM, as the service's stop.
+            public void Terminate()
+            {
+                if (!process.HasExited)
+                {
+                    Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+                    Assert.True(process.WaitForExit(20000), "the service did not end on SIGTERM");
+                }
+            }
+
+            public void Dispose()
+            {
+                Terminate();
+                Server.Dispose();
+            }
+        }
+    }
+}
