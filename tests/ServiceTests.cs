@@ -18,27 +18,29 @@ namespace Tests
         {
             using (var service = new RunningService(UpdateJson("1.1.0.0")))
             {
-                var hwid = StubServer.WaitFor(() => File.Exists(service.HwidFile) ? File.ReadAllText(service.HwidFile) : null, "the hwid file");
+                var installLog = StubServer.WaitFor(() => File.Exists(service.InstallLog) && File.ReadAllText(service.InstallLog).EndsWith("\n")
+                    ? File.ReadAllText(service.InstallLog)
+                    : null, "MsiRunner's log");
+                var hwid = File.ReadAllText(service.HwidFile);
                 var heartbeat = service.Server.WaitForRecord("/api/action", hwid);
-                Assert.Equal(60, (int)JObject.Parse((string)heartbeat["body"])["Status"]);
 
-                var installLog = StubServer.WaitFor(() => File.Exists(service.InstallLog) ? File.ReadAllText(service.InstallLog) : null, "MsiRunner's log");
+                service.Terminate();
+
+                Assert.Contains("Service stopping", service.Log());
+                Assert.Equal(60, (int)JObject.Parse((string)heartbeat["body"])["Status"]);
                 var msi = Path.Combine(service.TempFolder, "BelvoTo", "BelvoTo.msi");
                 Assert.Equal(File.ReadAllBytes(Path.Combine(service.Server.Folder, "BelvoTo.msi")), File.ReadAllBytes(msi));
                 Assert.Contains("\"Version\":\"1.1.0.0\"", File.ReadAllText(Path.Combine(service.TempFolder, "BelvoTo", "version.json")));
                 Assert.Contains($"\"{msi}\"", installLog);
                 Assert.Contains($"\"{SourceUrl}\"", installLog);
                 Assert.Contains($"\"{hwid}\"", installLog);
-
-                service.Terminate();
-                Assert.Contains("Service stopping", service.Log());
             }
         }
 
         [Fact]
         public void VersionJsonWithoutX86UrlDownloadsNothing()
         {
-            using (var service = new RunningService("{\"DownloadUrl\":\"http://127.0.0.1:1/BelvoTo.msi\",\"Version\":\"1.1.0.0\"}"))
+            using (var service = new RunningService("{\"DownloadUrl\":\"{url}/BelvoTo.msi\",\"Version\":\"1.1.0.0\"}"))
             {
                 service.WaitForLog("is not valid");
                 Assert.False(File.Exists(Path.Combine(service.TempFolder, "BelvoTo", "BelvoTo.msi")));

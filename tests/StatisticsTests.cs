@@ -93,6 +93,7 @@ namespace Tests
             foreach (var (path, text) in new[] { ("/api/upload/" + hwid, "msi log"), ("/api/dotnetInstall", "dotnet log"), ("/api/artifactslog", "artifacts log") })
             {
                 var record = server.WaitForRecord(path, hwid);
+                Assert.Equal(hwid, (string)record["fields"]["Hwid"]);
                 Assert.Equal("install-1", (string)record["fields"]["InstallId"]);
                 Assert.Equal("upload", (string)record["files"][0]["field"]);
                 Assert.Equal(text, (string)record["files"][0]["text"]);
