@@ -135,16 +135,7 @@ namespace Tests
 
             public string Log()
             {
-                var file = Path.Combine(belvoTo, "logs", "DorviVo.log");
-                if (!File.Exists(file))
-                {
-                    return string.Empty;
-                }
-
-                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                {
-                    return reader.ReadToEnd();
-                }
+                return StubServer.ReadShared(Path.Combine(belvoTo, "logs", "DorviVo.log"));
             }
 
             public void WaitForLog(string text)

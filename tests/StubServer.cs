@@ -79,14 +79,20 @@ namespace Tests
 
         public List<JObject> Records()
         {
-            if (!File.Exists(RecordFile))
+            return ReadShared(RecordFile).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(JObject.Parse).ToList();
+        }
+
+        // The text of a file that another process may still be writing; empty when there is none yet.
+        public static string ReadShared(string path)
+        {
+            if (!File.Exists(path))
             {
-                return new List<JObject>();
+                return string.Empty;
             }
 
-            using (var reader = new StreamReader(new FileStream(RecordFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
-                return reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(JObject.Parse).ToList();
+                return reader.ReadToEnd();
             }
         }
 
