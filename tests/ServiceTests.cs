@@ -11,7 +11,8 @@ namespace Tests
     // Runs DorviVo.exe under mono-service as the README does, from a temporary BelvoTo folder and profile, against stubs/Server.
     public class ServiceTests
     {
-        private const string SourceUrl = "http://source.example/belvoto";
+        // A quoted value in the profile's SourceUrl must reach MsiRunner as one argument.
+        private const string SourceUrl = "http://source.example/belvoto?campaign=\"winter sale\"";
 
         [Fact]
         public void ServiceSendsHeartbeatDownloadsTheUpdateAndStartsMsiRunner()
@@ -68,6 +69,16 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void BackedOffUpdateStartsMsiRunnerOnceTheBackOffHasPassed()
+        {
+            using (var service = new RunningService(UpdateJson("1.1.0.0"), updateConfig: "{\"Count\":1,\"Minutes\":0.05}"))
+            {
+                StubServer.WaitFor(() => File.Exists(service.InstallLog) ? "started" : null, "MsiRunner's log");
+                Assert.Contains("skipping update", service.Log());
+            }
+        }
+
         private static string UpdateJson(string version)
         {
             return "{\"DownloadUrl\":\"{url}/BelvoTo.msi\",\"DownloadUrlx86\":\"{url}/BelvoTo.msi\",\"Version\":\"" + version + "\"}";
@@ -78,7 +89,8 @@ namespace Tests
             private readonly string belvoTo;
             private readonly Process process;
 
-            public RunningService(string versionJson, string missingFile = null)
+            // updateConfig: the back-off left by an earlier update, whose MSI and version.json are already downloaded.
+            public RunningService(string versionJson, string missingFile = null, string updateConfig = null)
             {
                 Server = new StubServer().Start();
                 File.WriteAllText(Path.Combine(Server.Folder, "version.json"), versionJson.Replace("{url}", Server.Url));
@@ -92,10 +104,17 @@ namespace Tests
                 }
 
                 var profile = StubServer.NewTempFolder();
-                File.WriteAllText(Path.Combine(profile, @"AppData\Local\BelvoTo\playstore.json"), "{\"SourceUrl\":\"" + SourceUrl + "\"}");
+                File.WriteAllText(Path.Combine(profile, @"AppData\Local\BelvoTo\playstore.json"), new JObject { ["SourceUrl"] = SourceUrl }.ToString());
                 HwidFile = Path.Combine(profile, @"AppData\Local\BelvoTo", "hwid.dat");
                 InstallLog = Path.Combine(profile, @"AppData\Local\BelvoTo\logs\UpdaterServiceInstall.log");
                 TempFolder = StubServer.NewTempFolder();
+                if (updateConfig != null)
+                {
+                    File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.GetDirectoryName(HwidFile)).FullName, "updateconfig.dat"), updateConfig);
+                    var downloaded = Directory.CreateDirectory(Path.Combine(TempFolder, "BelvoTo")).FullName;
+                    File.Copy(Path.Combine(Server.Folder, "version.json"), Path.Combine(downloaded, "version.json"));
+                    File.Copy(Path.Combine(Server.Folder, "BelvoTo.msi"), Path.Combine(downloaded, "BelvoTo.msi"));
+                }
 
                 var configFile = Path.Combine(belvoTo, "DorviVo.exe.config");
                 var config = XDocument.Load(configFile);

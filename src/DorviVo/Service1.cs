@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.ServiceProcess;
+using System.Text.RegularExpressions;
 using System.Timers;
 using Common;
 using Common.Objects;
@@ -50,6 +51,7 @@ namespace DorviVo
         private Version currentVersion;
 
         private DateTime nextUpdateTry = DateTime.Now;
+        private DateTime lastUpdateTry = DateTime.Now;
 
         private UpdateConfig updateConfig;
         private string updateConfigFile = string.Empty;
@@ -251,6 +253,7 @@ namespace DorviVo
                             {
                                 log.Debug("Updating to new version");
                                 UpdateToNewVersion(destinationPath, forceUpdate, updateConfig);
+                                forceUpdate = false;
                             } 
                             else
                             {
@@ -527,7 +530,7 @@ namespace DorviVo
             }
             else
             {
-                nextUpdateTry = nextUpdateTry.AddMinutes(config.Minutes);
+                nextUpdateTry = lastUpdateTry.AddMinutes(config.Minutes);
                 log.Debug($"Next update should be {nextUpdateTry}. Was added {config.Minutes} from previous update time");
             }
 
@@ -540,6 +543,7 @@ namespace DorviVo
             try
             {
                 log.Info($"Start updating.");
+                lastUpdateTry = DateTime.Now;
                 config.Count++;
                 config.Minutes = NextTimeForUpdateTry(config.Count);
                 WriteUpdateConfig(updateConfigFile, config);
@@ -568,10 +572,10 @@ namespace DorviVo
                     var playStoreData = JsonSerializer.DeserializeFromString<PlayStoreData>(File.ReadAllText(
                        Path.Combine(ConfigurationManager.AppSettings["ProfileUser"], @"AppData\Local\BelvoTo\playstore.json")));
 
-                    var msiRunnerParams = $"\"{msiPath}\" \"{Path.Combine(ConfigurationManager.AppSettings["ProfileUser"], @"AppData\Local\BelvoTo\logs\UpdaterServiceInstall.log")}\" \"{ConfigurationManager.AppSettings["ProfileUser"]}\" " +
-                                          $"\"{ConfigurationManager.AppSettings["DesktopUser"]}\" \"{statistics?.StatisticsUrl ?? string.Empty}\" " +
-                                          $"\"{statistics?.Hwid ?? string.Empty}\" \"{statistics?.MacAddress ?? string.Empty}\" \"{statistics?.IpAddress ?? string.Empty}\" " +
-                                          $"\"{statistics?.InstallId ?? string.Empty}\" \"{ConfigurationManager.AppSettings["UserSid"]}\" \"{playStoreData.SourceUrl}\"";
+                    var msiRunnerParams = $"\"{EscapeArgument(msiPath)}\" \"{EscapeArgument(Path.Combine(ConfigurationManager.AppSettings["ProfileUser"], @"AppData\Local\BelvoTo\logs\UpdaterServiceInstall.log"))}\" \"{EscapeArgument(ConfigurationManager.AppSettings["ProfileUser"])}\" " +
+                                          $"\"{EscapeArgument(ConfigurationManager.AppSettings["DesktopUser"])}\" \"{EscapeArgument(statistics?.StatisticsUrl)}\" " +
+                                          $"\"{EscapeArgument(statistics?.Hwid)}\" \"{EscapeArgument(statistics?.MacAddress)}\" \"{EscapeArgument(statistics?.IpAddress)}\" " +
+                                          $"\"{EscapeArgument(statistics?.InstallId)}\" \"{EscapeArgument(ConfigurationManager.AppSettings["UserSid"])}\" \"{EscapeArgument(playStoreData.SourceUrl)}\"";
 
                     log.Info("Starting MsiRunner with arguments:");
                     log.Info(msiRunnerPath + " " + msiRunnerParams);
@@ -606,6 +610,12 @@ namespace DorviVo
             {
                 log.Error("Failed to start updating of new version.", ex);
             }
+        }
+
+        // The value inside a quoted argument of a command line: each quote, and the backslashes before it or before the closing quote, escaped.
+        private static string EscapeArgument(string value)
+        {
+            return Regex.Replace(Regex.Replace(value ?? string.Empty, @"(\\*)""", @"$1$1\"""), @"(\\+)\z", "$1$1");
         }
 
         private long GetFileSize(string urlPath)
