@@ -32,14 +32,12 @@ namespace ServiceStatistics.ServiceModel
     }
 
     [Api("Get installation report summary")]
-    [Route("/reports/installreport", "GET")]
     [Route("/reports/installreportsummary", "GET")]
     public class InstallReportSummaryRequest : InstallReportRequest
     {
     }
 
     [Api("Get installation report in text form")]
-    [Route("/reports/installreport", "GET")]
     [Route("/reports/installreporttext", "GET")]
     public class InstallReportTextRequest : InstallReportRequest
     {

@@ -180,7 +180,7 @@ namespace Common.StatisticsMessaging
             dynamic appStat = new
             {
                 machine = MachineName,
-                extensionId = string.Empty,
+                extensionId = message?.ExtensionId,
                 installId = message?.InstallId,
                 hwid = message?.Hwid,
                 macAddress = message?.MacAddress,

@@ -15,9 +15,9 @@ namespace Common.StatisticsMessaging
         private List<StatisticsMessagingQueue> messagingQueues =
             new List<StatisticsMessagingQueue>();
 
-        private DateTime activityStartDate;
+        private readonly Dictionary<string, DateTime> activityStartDates = new Dictionary<string, DateTime>();
 
-        private DateTime activityStopDate;
+        private readonly Dictionary<string, DateTime> activityStopDates = new Dictionary<string, DateTime>();
 
         public string ApkPackageName { get; set; } = string.Empty;
 
@@ -78,18 +78,18 @@ namespace Common.StatisticsMessaging
 
         public void StartTrackActivity(string activityName)
         {
-            activityStartDate = DateTime.UtcNow;
+            activityStartDates[activityName] = DateTime.UtcNow;
         }
 
         public void StopTrackActivity(string activityName)
         {
-            activityStopDate = DateTime.UtcNow;
+            activityStopDates[activityName] = DateTime.UtcNow;
         }
 
         public void GetActivityTime(string activityName, out DateTime startDate, out DateTime stopDate)
         {
-            startDate = activityStartDate;
-            stopDate = activityStopDate;
+            activityStartDates.TryGetValue(activityName, out startDate);
+            activityStopDates.TryGetValue(activityName, out stopDate);
         }
 
         public void InstallApp(string gameTitle)
