@@ -1,11 +1,10 @@
-using ServiceStack;
+using ServiceStatistics.ServiceModel;
 
 namespace ServiceStatistics.ServiceModel.Interfaces
 {
-    public class LimitedRequest
+    public interface ILimitedRequest
     {
-        public virtual int Limit { get; set; }
-
-        public virtual int? Offset { get; set; }
+        int Limit { get; set; }
+        int? Offset { get; set; }
     }
 }

@@ -1,6 +1,4 @@
-using ServiceStatistics.ServiceModel;
-
-namespace ServiceStatistics.ServiceModel.Interfaces
+namespace Playstore.ServiceModel.Types
 {
     public interface ILimitedRequest
     {

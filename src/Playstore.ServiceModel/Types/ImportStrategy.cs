@@ -1,0 +1,9 @@
+namespace Playstore.ServiceModel.Types
+{
+    public enum ImportStrategy
+    {
+        AddAndUpdate,
+        AddOnly,
+        UpdateOnly
+    }
+}

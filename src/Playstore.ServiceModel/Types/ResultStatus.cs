@@ -1,0 +1,7 @@
+namespace Playstore.ServiceModel.Types
+{
+    public enum ResultStatus
+    {
+        Success
+    }
+}
