@@ -1,5 +1,3 @@
-using Mono.Options;
-
 namespace Mono.Options
 {
     public enum OptionValueType

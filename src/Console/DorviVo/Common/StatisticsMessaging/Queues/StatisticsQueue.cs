@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Threading;
-using Common.StatisticsMessaging;
 using log4net;
 using ServiceStatistics.ServiceModel;
 using ServiceStack;

@@ -1,5 +1,3 @@
-using ServiceStatistics.ServiceModel;
-
 namespace ServiceStatistics.ServiceModel.Interfaces
 {
     public interface ILimitedRequest

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ServiceStack;
-using ServiceStatistics.ServiceModel.ReferenceBooks;
 
 namespace ServiceStatistics.ServiceModel.ReferenceBooks
 {
