@@ -247,7 +247,7 @@ namespace Common.StatisticsMessaging
         {
             log.Info("Send SysInfo to loggly " + Url);
 
-            dynamic sysInfo = new
+            dynamic activity = new
             {
                 machine = MachineName,
                 hwid = message?.Hwid,
@@ -266,7 +266,7 @@ namespace Common.StatisticsMessaging
                 dateStop = message?.DateStop
             };
 
-            string text = JsonConvert.SerializeObject(sysInfo, camelCase);
+            string text = JsonConvert.SerializeObject(activity, camelCase);
             return SendToLoggly(text, "activity",
                 $"Can't send activity hwid='{message.Hwid}' to Loggly [{Url}]");
         }
