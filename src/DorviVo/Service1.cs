@@ -379,8 +379,7 @@ namespace DorviVo
             }
             catch (Exception ex)
             {
-                string m = "Error during getting server version's data from '" + versionUrl + "'." + Environment.NewLine + "Version json: " + json;
-                log.Error(m, ex);
+                log.Error("Error during getting server version's data from '" + versionUrl + "'." + Environment.NewLine + "Version json: " + json, ex);
             }
 
             return updateData;
@@ -432,9 +431,7 @@ namespace DorviVo
                 {
                     if (resume)
                     {
-                        FileInfo fi = new FileInfo(destinationPath);
-                       
-                        fromPos = fi.Length;
+                        fromPos = new FileInfo(destinationPath).Length;
                     }
                     else
                     {
