@@ -39,7 +39,7 @@ namespace DorviVo
 
         private Timer checkUpdateTimer;
         private Timer waitPlayerCloseTimer;
-        private Timer playerOnlineTimer;
+        private Timer updaterOnlineTimer;
         private Timer waitMsiCloseTimer;
 
         private bool forceUpdate;
@@ -119,10 +119,10 @@ namespace DorviVo
                     log.Error($"Can't read 'WaitPlayerCloseTimeMin' value from config file. Use default value: {waitPlayerMinutes} minutes.");
                 }
 
-                if (!double.TryParse(System.Configuration.ConfigurationManager.AppSettings["SendUpdaterOnlineTimeMin"], out var sendPlayerOnlineTimeMin))
+                if (!double.TryParse(System.Configuration.ConfigurationManager.AppSettings["SendUpdaterOnlineTimeMin"], out var sendUpdaterOnlineTimeMin))
                 {
-                    sendPlayerOnlineTimeMin = 15;
-                    log.Error($"Can't read 'SendUpdaterOnlineTimeMin' value from config file. Use default value: {sendPlayerOnlineTimeMin} minutes.");
+                    sendUpdaterOnlineTimeMin = 15;
+                    log.Error($"Can't read 'SendUpdaterOnlineTimeMin' value from config file. Use default value: {sendUpdaterOnlineTimeMin} minutes.");
                 }
 
                 if (!int.TryParse(System.Configuration.ConfigurationManager.AppSettings["SendMSIRunnerCloseTimeMin"], out sendMsiRunnerCloseTimeMin))
@@ -138,9 +138,9 @@ namespace DorviVo
                 waitPlayerCloseTimer = new Timer(waitPlayerMinutes * 60000);
                 waitPlayerCloseTimer.Elapsed += WaitPlayerCloseTimer_Elapsed;
 
-                playerOnlineTimer = new Timer(sendPlayerOnlineTimeMin * 60000);
-                playerOnlineTimer.Elapsed += PlayerOnlineTimer_Elapsed;
-                playerOnlineTimer.Start();
+                updaterOnlineTimer = new Timer(sendUpdaterOnlineTimeMin * 60000);
+                updaterOnlineTimer.Elapsed += UpdaterOnlineTimer_Elapsed;
+                updaterOnlineTimer.Start();
 
                 waitMsiCloseTimer = new Timer(sendMsiRunnerCloseTimeMin * 60000);
                 waitMsiCloseTimer.Elapsed += WaitMsiRunnerCloseTimer_Elapsed;
@@ -151,7 +151,7 @@ namespace DorviVo
             }
         }
 
-        private void PlayerOnlineTimer_Elapsed(object sender, ElapsedEventArgs e)
+        private void UpdaterOnlineTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             statistics?.ActionLog(Status.UpdaterRunning);
         }
@@ -282,8 +282,8 @@ namespace DorviVo
             waitPlayerCloseTimer.Stop();
             waitPlayerCloseTimer = null;
 
-            playerOnlineTimer.Stop();
-            playerOnlineTimer = null;
+            updaterOnlineTimer.Stop();
+            updaterOnlineTimer = null;
 
             waitMsiCloseTimer.Stop();
             waitMsiCloseTimer = null;
