@@ -663,9 +663,7 @@ namespace DorviVo
             if (Directory.Exists(directory))
             {
                 log.Debug($"Deleting files from: '{directory}'");
-                DirectoryInfo downloadedMessageInfo = new DirectoryInfo(directory);
-
-                foreach (FileInfo file in downloadedMessageInfo.GetFiles())
+                foreach (FileInfo file in new DirectoryInfo(directory).GetFiles())
                 {
                     try
                     {
