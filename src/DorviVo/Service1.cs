@@ -569,10 +569,13 @@ namespace DorviVo
                     var playStoreData = JsonSerializer.DeserializeFromString<PlayStoreData>(File.ReadAllText(
                        Path.Combine(ConfigurationManager.AppSettings["ProfileUser"], @"AppData\Local\BelvoTo\playstore.json")));
 
-                    var msiRunnerParams = $"\"{EscapeArgument(msiPath)}\" \"{EscapeArgument(Path.Combine(ConfigurationManager.AppSettings["ProfileUser"], @"AppData\Local\BelvoTo\logs\UpdaterServiceInstall.log"))}\" \"{EscapeArgument(ConfigurationManager.AppSettings["ProfileUser"])}\" " +
-                                          $"\"{EscapeArgument(ConfigurationManager.AppSettings["DesktopUser"])}\" \"{EscapeArgument(statistics?.StatisticsUrl)}\" " +
-                                          $"\"{EscapeArgument(statistics?.Hwid)}\" \"{EscapeArgument(statistics?.MacAddress)}\" \"{EscapeArgument(statistics?.IpAddress)}\" " +
-                                          $"\"{EscapeArgument(statistics?.InstallId)}\" \"{EscapeArgument(ConfigurationManager.AppSettings["UserSid"])}\" \"{EscapeArgument(playStoreData.SourceUrl)}\"";
+                    var msiRunnerParams = string.Join(" ", new[]
+                                          {
+                                              msiPath, Path.Combine(ConfigurationManager.AppSettings["ProfileUser"], @"AppData\Local\BelvoTo\logs\UpdaterServiceInstall.log"), ConfigurationManager.AppSettings["ProfileUser"],
+                                              ConfigurationManager.AppSettings["DesktopUser"], statistics?.StatisticsUrl,
+                                              statistics?.Hwid, statistics?.MacAddress, statistics?.IpAddress,
+                                              statistics?.InstallId, ConfigurationManager.AppSettings["UserSid"], playStoreData.SourceUrl,
+                                          }.Select(x => $"\"{EscapeArgument(x)}\""));
 
                     log.Info("Starting MsiRunner with arguments:");
                     log.Info(msiRunnerPath + " " + msiRunnerParams);
